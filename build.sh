@@ -11,4 +11,5 @@ if [ -n "$missing" ]; then
 	DEBIAN_FRONTEND=noninteractive apt-get install -y $missing
 fi
 bash db/start.sh
+dotnet build example/Example.csproj
 dotnet test tests/SchemaTrading.Tests.csproj

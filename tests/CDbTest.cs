@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Data;
 using System.Globalization;
 using System.Threading;
@@ -16,7 +17,17 @@ namespace SchemaTrading.Tests
 	/// </summary>
 	public abstract class CDbTest : IDisposable
 	{
+		/// <summary>
+		/// Read before any test runs: once a test has made an HttpContext, Mono's System.Web
+		/// answers for the configuration and no longer reads this test assembly's config file.
+		/// </summary>
+		protected static readonly string ConnectionString;
 		private readonly CultureInfo _culture = Thread.CurrentThread.CurrentCulture;
+
+		static CDbTest()
+		{
+			ConnectionString = ConfigurationManager.AppSettings["ConnectionString"];
+		}
 
 		protected CDbTest()
 		{

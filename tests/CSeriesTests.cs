@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using Framework;
 using SchemaTrading;
 using Xunit;
@@ -84,7 +83,7 @@ namespace SchemaTrading.Tests
 			CData.Cache = null;
 			Assert.Equal(4, CData.Cache.Count);
 			// a remote source has no transaction around the clone: the copies made before the failure stay
-			Assert.ThrowsAny<Exception>(() => failing.Clone(new CDataSrcRemote(ConfigurationManager.AppSettings["ConnectionString"])));
+			Assert.ThrowsAny<Exception>(() => failing.Clone(new CDataSrcRemote(ConnectionString)));
 			CData.Cache = null;
 			Assert.Equal(6, CData.Cache.Count);
 		}

@@ -42,12 +42,6 @@ namespace Framework
 		public int PageNumber { get; set; }
 		public int RowCount { get; set; }
 		public int PageCount { get; set; }
-
-		public CPagingInfo(int pageSize, int pageNumber)
-		{
-			PageSize = pageSize;
-			PageNumber = pageNumber;
-		}
 	}
 
 	/// <summary>Ordered name/value pairs.</summary>

@@ -43,7 +43,7 @@ namespace Framework
 			}
 			string sql;
 			if (insert)
-				sql = "INSERT INTO " + Quote(TableName) + " (" + string.Join(", ", columns) + ") VALUES (" + Params(0, values.Count) + ") RETURNING " + Quote(PrimaryKeyName);
+				sql = "INSERT INTO " + Quote(TableName) + " (" + string.Join(", ", columns) + ") VALUES (" + Params(values.Count) + ") RETURNING " + Quote(PrimaryKeyName);
 			else
 			{
 				for (int i = 0; i < columns.Count; i++) columns[i] += " = @p" + i;
@@ -145,7 +145,7 @@ namespace Framework
 		#region Lists from database functions and data sets
 		/// <summary>Calls the database function of that name and lists the rows it returns.</summary>
 		protected IList MakeList(string storedProcName, IDbTransaction txOrNull) { return MakeList(storedProcName, new object[0], txOrNull); }
-		protected IList MakeList(string storedProcName, object[] parameters, IDbTransaction txOrNull) { return Query("SELECT * FROM " + Quote(storedProcName) + "(" + Params(0, parameters.Length) + ")", txOrNull, parameters); }
+		protected IList MakeList(string storedProcName, object[] parameters, IDbTransaction txOrNull) { return Query("SELECT * FROM " + Quote(storedProcName) + "(" + Params(parameters.Length) + ")", txOrNull, parameters); }
 		protected IList MakeList(string storedProcName, CNameValueList parameters, IDbTransaction txOrNull)
 		{
 			List<string> args = new List<string>();
@@ -197,10 +197,10 @@ namespace Framework
 		#region SQL text
 		private static string Quote(string name) { return "\"" + name.Replace("\"", "\"\"") + "\""; }
 
-		private static string Params(int first, int count)
+		private static string Params(int count)
 		{
 			string[] names = new string[count];
-			for (int i = 0; i < count; i++) names[i] = "@p" + (first + i);
+			for (int i = 0; i < count; i++) names[i] = "@p" + i;
 			return string.Join(", ", names);
 		}
 

@@ -15,7 +15,7 @@ namespace SchemaTrading {
 		public new const string SORTING_COLUMN = ""; // "" for none
 		public new const string PRIMARY_KEY_NAME = "DataId";
 		/*autogen: instance properties*/
-		private double _atr;
+		private double _atr = double.NaN;
 		/*autogen: instance properties*/
 		protected int _dataId;
 		protected int _dataSeriesId;
@@ -323,7 +323,7 @@ namespace SchemaTrading {
 			double change = DataClose - Prev.DataClose;
 			// Long1 is tested first, so when the two DI values are equal the long rule applies.
 			if( Long1 ) return change > StopLoss;
-			else if( Short1 ) return change < StopLoss;
+			else if( Short1 ) return change < -StopLoss;
 			return false;
 		} }
 		public string GetString(EDecision column) {	return GetDecision(column).ToString(); }
@@ -699,7 +699,7 @@ namespace SchemaTrading {
 		internal CDataList SelectWhere(CCriteriaList criteria, string tableOrJoin, IDbTransaction tx) { return (CDataList)base.SelectWhere(criteria, tableOrJoin, tx); }
 		/// <summary>NOT STANDARD. Return an object CollectionBase collection of all the elements in this table satisfying all
 		/// a.the criteria in the collection</summary>
-		internal CDataList SelectWhere(CCriteriaList criteria, string tableOrJoin, string orderBy, IDbTransaction tx) { return (CDataList)base.SelectWhere(criteria, tableOrJoin, tx); }
+		internal CDataList SelectWhere(CCriteriaList criteria, string tableOrJoin, string orderBy, IDbTransaction tx) { return (CDataList)base.SelectWhere(criteria, tableOrJoin, orderBy, tx); }
 		internal CDataList SelectById(int dataId, IDbTransaction tx) { return (CDataList)base.SelectById(dataId, tx); }
 		internal CDataList SelectByIds(System.Collections.Generic.List<int> ids, IDbTransaction tx) { return (CDataList)base.SelectByIds(ids, tx); }
 		#endregion // Transactional find methods

@@ -38,7 +38,7 @@ namespace SchemaTrading
 		private bool Match(string name, CData obj)
 		{
 			if (!string.IsNullOrEmpty(name))
-				return false;
+				return obj.DataId.ToString() == name;
 			return true;
 		}
 #endregion

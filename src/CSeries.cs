@@ -200,7 +200,7 @@ namespace SchemaTrading
 		internal new CSeriesList SelectWhere(CCriteria criteria, IDbTransaction tx) { return (CSeriesList)base.SelectWhere(criteria, tx); }
 		internal new CSeriesList SelectWhere(CCriteriaList criteria, IDbTransaction tx) { return (CSeriesList)base.SelectWhere(criteria, tx); }
 		internal new CSeriesList SelectWhere(CCriteriaList criteria, string tableOrJoin, IDbTransaction tx) { return (CSeriesList)base.SelectWhere(criteria, tableOrJoin, tx); }
-		internal new CSeriesList SelectWhere(CCriteriaList criteria, string tableOrJoin, string orderBy, IDbTransaction tx) { return (CSeriesList)base.SelectWhere(criteria, tableOrJoin, tx); }
+		internal new CSeriesList SelectWhere(CCriteriaList criteria, string tableOrJoin, string orderBy, IDbTransaction tx) { return (CSeriesList)base.SelectWhere(criteria, tableOrJoin, orderBy, tx); }
 		internal new CSeriesList SelectById(int seriesId, IDbTransaction tx) { return (CSeriesList)base.SelectById(seriesId, tx); }
 		internal new CSeriesList SelectByIds(List<int> ids, IDbTransaction tx) { return (CSeriesList)base.SelectByIds(ids, tx); }
 

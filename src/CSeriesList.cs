@@ -1279,15 +1279,16 @@ namespace SchemaTrading
 #line 29 "Macro=CSeriesList.Totals"
 				)
 				{
-					// The first total has nothing to compare against, so it counts as flat. An
-					// equal total after the first counts as a loss, not as flat. So Wins + Losses
-					// + Flat always equals Length.
+					// The first total has nothing to compare against, so it counts as flat, and
+					// so does an unchanged total. So Wins + Losses + Flat always equals Length.
 					if(double.IsNaN(last))
 						_flat++;
 					else if(x > last)
 						_wins++;
-					else
+					else if(x < last)
 						_losses++;
+					else
+						_flat++;
 
 					last = x;
 				}

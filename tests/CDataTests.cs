@@ -31,7 +31,10 @@ namespace SchemaTrading.Tests
 		[Fact]
 		public void EachBarCarriesItsIndicators()
 		{
-			CDataList days = NewSeries("I", 2, Days(Day1, 3), Bars[0], Bars[1], Bars[2]).Datas;
+			CSeries series = NewSeries("I", 2, Days(Day1, 3), Bars[0], Bars[1], Bars[2]);
+			// a bar read before any list links it is seeded on its own
+			Assert.Equal(1, CData.Cache[0].AverageTrueRange, 6);
+			CDataList days = series.Datas;
 
 			// the first bar seeds the averages with half of its own values
 			AssertIndicators(days[0], 2, 0, 0, 1, 0, 0, 0);
@@ -77,8 +80,8 @@ namespace SchemaTrading.Tests
 
 			// day 2: +DI 0.5 over -DI 0, ADX up from 0 to 50; the close rose 2, less than the stop loss of 3
 			Assert.Equal(new bool[] { true, true, true, true, false, false, true, true, false }, Array.ConvertAll(all, days[1].GetDecision));
-			// day 4: -DI over +DI, ADX up to 59.07; the short rule stops on a change below the stop loss
-			Assert.Equal(new bool[] { false, false, true, true, true, true, true, true, true }, Array.ConvertAll(all, days[3].GetDecision));
+			// day 4: -DI over +DI, ADX up to 59.07; the close fell 3.5, less than the stop loss of 4.875
+			Assert.Equal(new bool[] { false, false, true, true, true, true, true, true, false }, Array.ConvertAll(all, days[3].GetDecision));
 			Assert.Equal("True", days[1].GetString(EDecision.Long));
 			Assert.Equal("ADX >= 15", CData.GetTooltip(EDecision.Long2));
 			foreach (EDecision decision in all)
@@ -87,6 +90,8 @@ namespace SchemaTrading.Tests
 			// the long rule stops on a rise above the stop loss: 2 > 0.5 * 2
 			CData.STOP_RATIO = 0.5;
 			Assert.True(days[1].Stop);
+			// and the short rule on a fall below minus the stop loss: -3.5 < -0.5 * 3.25
+			Assert.True(days[3].Stop);
 		}
 
 		[Fact]

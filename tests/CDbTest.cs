@@ -100,7 +100,7 @@ namespace SchemaTrading.Tests
 
 		/// <summary>
 		/// A trading path worked through by hand in CSimulationTests: Neutral, Long (ADX 50), buy
-		/// at 10 then Short, sell and go short at 10 then Stop, cover at 9.8 then Long, buy at 12,
+		/// at 10 then Short, sell and go short at 10 then Neutral, then Long, cover and buy at 12,
 		/// an overnight stop at 7.7734375, a short bought at 6 and stopped in the day at 12.48828125.
 		/// </summary>
 		protected static readonly double[][] Path = new double[][] {

@@ -62,14 +62,14 @@ namespace SchemaTrading.Tests
 			Assert.Equal(100 * (Exposure3 + Exposure4) / 6, list.AverageTotalExposure, 9);
 			Assert.Equal(100 * Exposure4 / 2, list.MaxTotalExposure, 9);
 
-			// the first total is flat, and an unchanged total counts as a loss
+			// the first total is flat, and so is the unchanged second
 			Assert.Equal(6, list.Length);
 			Assert.Equal(2, list.Wins);
-			Assert.Equal(3, list.Losses);
-			Assert.Equal(1, list.Flat);
+			Assert.Equal(2, list.Losses);
+			Assert.Equal(2, list.Flat);
 			Assert.Equal(2 / 6.0, list.WinsPercent, 9);
-			Assert.Equal(3 / 6.0, list.LossesPercent, 9);
-			Assert.Equal(1 / 6.0, list.FlatPercent, 9);
+			Assert.Equal(2 / 6.0, list.LossesPercent, 9);
+			Assert.Equal(2 / 6.0, list.FlatPercent, 9);
 			Assert.Equal(199900, list.Low, 6);
 			Assert.Equal(200080, list.High, 6);
 		}

@@ -132,6 +132,10 @@ namespace SchemaTrading.Tests
 			Assert.Empty(CData.Cache.GetBySeriesId(gamma.SeriesId));
 			Assert.Equal(14, alphaDays.GetByDate(Day1.AddDays(1)).DataClose);
 			Assert.Null(alphaDays.GetByDate(Day1.AddDays(2)));
+			Assert.Same(alphaDays[1], Assert.Single(alphaDays.Search(" " + alphaDays[1].DataId + " ")));
+
+			// the transactional select keeps the order asked for
+			Assert.Equal(new string[] { "Gamma", "Beta", "Alpha" }, new CSeries().SelectWhere(new CCriteriaList(), null, "SeriesName DESC", null).ConvertAll(name));
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace SchemaTrading.Tests
 		{
 			CDataList days = NewSeries("PATH", 2, Days(Day1, 8), Path).Datas;
 
-			Assert.Equal(new EOutlook[] { EOutlook.Neutral, EOutlook.Long, EOutlook.Short, EOutlook.Stop, EOutlook.Long, EOutlook.Neutral, EOutlook.Short, EOutlook.Neutral },
+			Assert.Equal(new EOutlook[] { EOutlook.Neutral, EOutlook.Long, EOutlook.Short, EOutlook.Neutral, EOutlook.Long, EOutlook.Neutral, EOutlook.Short, EOutlook.Neutral },
 				days.ConvertAll(day => day.Outlook).ToArray());
 			Assert.Empty(days[0].Notes);
 			Assert.Empty(days[1].Notes);
@@ -42,20 +42,22 @@ namespace SchemaTrading.Tests
 			Assert.Equal(98040 + 19600 / 9.8, days[3].SimulatedTotal, 6);
 			Assert.False(days[3].Notes.LongWasStopped);
 
-			// day 5: the Stop outlook covers the short at the open
-			AssertNote(Assert.Single(days[4].Notes), ETrade.Sell, EDirection.Short, 9.8, 19600 / 9.8, EReason.YesterdaySaysStop);
-			Assert.True(days[4].Notes.ShortWasStopped);
-			Assert.False(days[4].Notes.LongWasStopped);
-			Assert.Equal(100040, days[4].SimulatedHeld, 6);
+			// day 5: on day 4 -DI led, ADX fell and the close rose 0.3, no stop: the Neutral outlook keeps the
+			// short, valued at 12
+			Assert.Empty(days[4].Notes);
+			Assert.Equal(98040 + 19600 / 12.0, days[4].SimulatedTotal, 6);
 
-			// day 6: buys 2% of 100040 at 12
-			AssertNote(Assert.Single(days[5].Notes), ETrade.Buy, EDirection.Long, 12, 2000.8, EReason.YesterdaySaysLong);
-			Assert.Equal(2000.8 / 12, days[5].SimulatedLongQty, 6);
+			// day 6: the Long outlook covers the short at 12, then buys 2% of the 98040 held at dawn
+			Assert.Equal(2, days[5].Notes.Count);
+			AssertNote(days[5].Notes[0], ETrade.Sell, EDirection.Short, 12, 19600 / 12.0, EReason.YesterdaySaysLong);
+			AssertNote(days[5].Notes[1], ETrade.Buy, EDirection.Long, 12, 1960.8, EReason.YesterdaySaysLong);
+			Assert.False(days[5].Notes.ShortWasStopped);
+			Assert.Equal(1960.8 / 12, days[5].SimulatedLongQty, 6);
 
 			// day 7: opens at 7, below yesterday's stop 12.25 - 1.5 * 2.984375 = 7.7734375, which lay below
 			// yesterday's close of 12: the position bought yesterday is sold overnight at that stop
-			double held = 98039.2 + 2000.8 / 12 * 7.7734375;
-			AssertNote(Assert.Single(days[6].Notes), ETrade.Sell, EDirection.Long, 7.7734375, 2000.8 / 12 * 7.7734375, EReason.OvernightStop);
+			double held = 98040 + 19600 / 12.0 - 1960.8 + 1960.8 / 12 * 7.7734375;
+			AssertNote(Assert.Single(days[6].Notes), ETrade.Sell, EDirection.Long, 7.7734375, 1960.8 / 12 * 7.7734375, EReason.OvernightStop);
 			Assert.True(days[6].Notes.LongWasStopped);
 			Assert.Equal(held, days[6].SimulatedTotal, 6);
 
@@ -67,6 +69,14 @@ namespace SchemaTrading.Tests
 			Assert.True(days[7].Notes.ShortWasStopped);
 			Assert.Equal(0, days[7].SimulatedShortQty);
 			Assert.Equal(held - amount + amount * 6 / 12.48828125, days[7].SimulatedTotal, 6);
+
+			// ADX up 25 only, less than 30: not Long; the close rose 14, more than the stop loss 1.5 * 9.125,
+			// so the long bought at 14 is sold at the next open
+			CData.MIN_ADX_CHANGE = 30;
+			days = NewSeries("STOP", 2, Days(Day1, 4), Path[0], Path[1], Bar(14, 28, 14, 28), Bar(27, 28, 26, 27)).Datas;
+			Assert.Equal(EOutlook.Stop, days[2].Outlook);
+			AssertNote(Assert.Single(days[3].Notes), ETrade.Sell, EDirection.Long, 27, 2000 / 14.0 * 27, EReason.YesterdaySaysStop);
+			Assert.True(days[3].Notes.LongWasStopped);
 		}
 
 		[Fact]

@@ -128,7 +128,7 @@ namespace Framework
 		protected IList SelectById(int id, IDbTransaction tx) { return SelectWhere(new CCriteriaList(PrimaryKeyName, id), tx); }
 		protected IList SelectByIds(List<int> ids, IDbTransaction tx) { return Query("SELECT * FROM " + Quote(TableName) + " WHERE " + Quote(PrimaryKeyName) + " = ANY(@p0)" + OrderBy(OrderByColumns), tx, new object[] { ids.ToArray() }); }
 
-		private IList SelectWhere(CCriteriaList criteria, string tableOrJoin, string orderBy, IDbTransaction tx)
+		protected IList SelectWhere(CCriteriaList criteria, string tableOrJoin, string orderBy, IDbTransaction tx)
 		{
 			List<object> values = new List<object>();
 			return Query("SELECT * FROM " + (tableOrJoin ?? Quote(TableName)) + Where(criteria, values) + OrderBy(orderBy), tx, values);

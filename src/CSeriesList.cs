@@ -9,125 +9,73 @@ namespace SchemaTrading
 	using System.Web;
 	using System.IO;
 
-#line 1 "Macro=CSeriesList.summary"
 	/// <summary>CSeriesList represents a Collection of zero or more CSeries.</summary>
-#line default
-#line 11 "CSeriesList.cs"
 	[Serializable]
-#line 11 "CSeriesList.cs"
 	public class CSeriesList : System.Collections.Generic.List<CSeries>
 	{
-#line 1 "Macro=CSeriesList.Load.Specify.Proc"
 
-#line default
-#line 2 "Macro=CSeriesList.Properties"
 		#region Properties
 
 		private List<int> _ids;
 
 		[NonSerialized]
 		private
-#line 6 "Macro=CSeriesList.Properties"
 		Dictionary
-#line default
-#line 6 "Macro=CSeriesList.Properties"
 		<int, CSeries> _index;
 
 		#endregion
 
-#line 2 "Macro=CSeriesList.Search.Proc"
 		#region Search
 
 		public 
-#line 5 "Macro=CSeriesList.Search.Proc"
 		CSeriesList
-#line default
-#line 5 "Macro=CSeriesList.Search.Proc"
 		 Search(string
-#line 5 "Macro=CSeriesList.Search.Proc"
 		nameOrId
-#line default
-#line 5 "Macro=CSeriesList.Search.Proc"
 		)
 		{
-#line 5 "Macro=CSeriesList.Search.Proc"
 			// The term is trimmed and lowercased once, so Match can do a case-insensitive
 			// contains. An empty term returns this same list, not a copy.
 			nameOrId = (
-#line 5 "Macro=CSeriesList.Search.Proc"
 			nameOrId ?? string.Empty
-#line default
-#line 5 "Macro=CSeriesList.Search.Proc"
 			).Trim().ToLower();
 
 			
-#line 7 "Macro=CSeriesList.Search.Proc"
 			CSeriesList
-#line default
-#line 7 "Macro=CSeriesList.Search.Proc"
 			 __source = this;
 
 			if(!
-#line 9 "Macro=CSeriesList.Search.Proc"
 			string.IsNullOrEmpty(nameOrId)
-#line default
-#line 9 "Macro=CSeriesList.Search.Proc"
 			)
 			{
 				
-#line 11 "Macro=CSeriesList.Search.Proc"
 				CSeriesList
-#line default
-#line 11 "Macro=CSeriesList.Search.Proc"
 				 __result = new 
-#line 11 "Macro=CSeriesList.Search.Proc"
 					CSeriesList
-#line default
-#line 11 "Macro=CSeriesList.Search.Proc"
 				();
 
 				
-#line 13 "Macro=CSeriesList.Search.Proc"
 				foreach(
-#line default
-#line 13 "Macro=CSeriesList.Search.Proc"
 				CSeries
-#line 13 "Macro=CSeriesList.Search.Proc"
 				 __each in 
-#line 13 "Macro=CSeriesList.Search.Proc"
 				__source
-#line default
-#line 13 "Macro=CSeriesList.Search.Proc"
 				)
 				{
 					if(
-#line 14 "Macro=CSeriesList.Search.Proc"
 					Match(nameOrId, __each)
-#line default
-#line 14 "Macro=CSeriesList.Search.Proc"
 					) __result.
-#line 15 "Macro=CSeriesList.Search.Proc"
 						Add(__each)
-#line default
-#line 15 "Macro=CSeriesList.Search.Proc"
 						;
 
 				}
 
 				return 
-#line 19 "Macro=CSeriesList.Search.Proc"
 					__result
-#line default
-#line 19 "Macro=CSeriesList.Search.Proc"
 					;
 
 			}
 
 			return 
-#line 22 "Macro=CSeriesList.Search.Proc"
 				__source
-#line default
-#line 22 "Macro=CSeriesList.Search.Proc"
 				;
 
 		}
@@ -150,14 +98,10 @@ namespace SchemaTrading
 
 		#endregion
 
-#line 2 "Macro=CSeriesList.Clone"
 		#region Clone
 
 		public CSeriesList Clone(CDataSrc
-#line 5 "Macro=CSeriesList.Clone"
 		target
-#line default
-#line 5 "Macro=CSeriesList.Clone"
 		)
 		{
 			// Remote sources are cloned without a local transaction. Local sources clone inside
@@ -165,63 +109,36 @@ namespace SchemaTrading
 			// disposed.
 			if(target is CDataSrcRemote)
 				return Clone(
-#line 7 "Macro=CSeriesList.Clone"
 				target
-#line default
-#line 7 "Macro=CSeriesList.Clone"
 				, (IDbTransaction)null);
 			
-#line 8 "Macro=CSeriesList.Clone"
 			IDbConnection
-#line default
-#line 8 "Macro=CSeriesList.Clone"
 			 conn = 
-#line 8 "Macro=CSeriesList.Clone"
 				target.Local.Connection()
-#line default
-#line 8 "Macro=CSeriesList.Clone"
 				;
 
 			try
 			{
 				
-#line 11 "Macro=CSeriesList.Clone"
 				IDbTransaction
-#line default
-#line 11 "Macro=CSeriesList.Clone"
 				 tx = 
-#line 11 "Macro=CSeriesList.Clone"
 					conn.BeginTransaction()
-#line default
-#line 11 "Macro=CSeriesList.Clone"
 					;
 
 				try
 				{
 					
-#line 14 "Macro=CSeriesList.Clone"
 					CSeriesList
-#line default
-#line 14 "Macro=CSeriesList.Clone"
 					 clone = 
-#line 14 "Macro=CSeriesList.Clone"
 						Clone(target, tx)
-#line default
-#line 14 "Macro=CSeriesList.Clone"
 						;
 
 					
-#line 16 "Macro=CSeriesList.Clone"
 					tx.Commit()
-#line default
-#line 16 "Macro=CSeriesList.Clone"
 					;
 
 					return 
-#line 17 "Macro=CSeriesList.Clone"
 						clone
-#line default
-#line 17 "Macro=CSeriesList.Clone"
 						;
 
 				}
@@ -239,71 +156,42 @@ namespace SchemaTrading
 		}
 
 		public CSeriesList Clone(CDataSrc
-#line 8 "Macro=CSeriesList.Clone.Tx"
 		target
-#line default
-#line 8 "Macro=CSeriesList.Clone.Tx"
 		, System.Data.IDbTransaction
-#line 8 "Macro=CSeriesList.Clone.Tx"
 		txOrNull
-#line default
-#line 8 "Macro=CSeriesList.Clone.Tx"
 		)
 		{
 			
-#line 10 "Macro=CSeriesList.Clone.Tx"
 			CSeriesList
-#line default
-#line 10 "Macro=CSeriesList.Clone.Tx"
 			 __source = this;
 
 			
-#line 12 "Macro=CSeriesList.Clone.Tx"
 			CSeriesList
-#line default
-#line 12 "Macro=CSeriesList.Clone.Tx"
 			 __result = new 
-#line 12 "Macro=CSeriesList.Clone.Tx"
 				CSeriesList
-#line default
-#line 12 "Macro=CSeriesList.Clone.Tx"
 				(Count);
 
 			
-#line 13 "Macro=CSeriesList.Clone.Tx"
 			foreach(
-#line default
-#line 13 "Macro=CSeriesList.Clone.Tx"
 			CSeries
-#line 13 "Macro=CSeriesList.Clone.Tx"
 			 __each in 
-#line 13 "Macro=CSeriesList.Clone.Tx"
 			__source
-#line default
-#line 13 "Macro=CSeriesList.Clone.Tx"
 			)
 			{
 				 __result.
-#line 14 "Macro=CSeriesList.Clone.Tx"
 						Add(__each.Clone(target, txOrNull))
-#line default
-#line 14 "Macro=CSeriesList.Clone.Tx"
 						;
 
 			}
 
 			return 
-#line 17 "Macro=CSeriesList.Clone.Tx"
 				__result
-#line default
-#line 17 "Macro=CSeriesList.Clone.Tx"
 				;
 
 		}
 
 		#endregion
 
-#line 2 "Macro=CSeriesList.ExportToCSV"
 		#region ExportToCSV
 
 		public void ExportToCsv(HttpResponse response)
@@ -354,15 +242,9 @@ namespace SchemaTrading
 			CDataSrc.ExportToCsv(header, sw);
 
 			foreach(
-#line default
-#line 49 "Macro=CSeriesList.ExportToCSV"
 			CSeries
-#line 49 "Macro=CSeriesList.ExportToCSV"
 			 each in 
-#line 49 "Macro=CSeriesList.ExportToCSV"
 			this
-#line default
-#line 49 "Macro=CSeriesList.ExportToCSV"
 			)
 			{
 				object[] data = new object[] {
@@ -387,7 +269,6 @@ namespace SchemaTrading
 
 		#endregion
 
-#line 2 "Macro=CSeriesList.Totals"
 		#region Totals
 
 		public double TotalProfit
@@ -395,35 +276,20 @@ namespace SchemaTrading
 			get
 			{
 				
-#line 6 "Macro=CSeriesList.Totals"
 				double
-#line default
-#line 6 "Macro=CSeriesList.Totals"
 				 result = 0.0;
 
 				foreach(
-#line default
-#line 7 "Macro=CSeriesList.Totals"
 				CSeries
-#line 7 "Macro=CSeriesList.Totals"
 				 each in 
-#line 7 "Macro=CSeriesList.Totals"
 				this
-#line default
-#line 7 "Macro=CSeriesList.Totals"
 				)
 					result +=
-#line default
-#line 8 "Macro=CSeriesList.Totals"
 						each.Datas.SimulatedProfit
-#line 8 "Macro=CSeriesList.Totals"
 						;
 
 				return 
-#line 9 "Macro=CSeriesList.Totals"
 					result
-#line default
-#line 9 "Macro=CSeriesList.Totals"
 					;
 
 			}
@@ -434,37 +300,22 @@ namespace SchemaTrading
 			get
 			{
 				
-#line 4 "Macro=CSeriesList.StatisticAdjustments"
 				double
-#line default
-#line 4 "Macro=CSeriesList.StatisticAdjustments"
 				 result = 0.0;
 
 				foreach(
-#line default
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				CSeries
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				 each in 
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				this
-#line default
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				)
 					result +=
-#line default
-#line 6 "Macro=CSeriesList.StatisticAdjustments"
 						each.Datas.AnnualisedReturns
-#line 6 "Macro=CSeriesList.StatisticAdjustments"
 						;
 
 				// Plain mean over series, not weighted by length. On an empty list this is 0 / 0,
 				// which gives NaN.
 				return result /
-#line 7 "Macro=CSeriesList.StatisticAdjustments"
 					Count
-#line default
-#line 7 "Macro=CSeriesList.StatisticAdjustments"
 					;
 
 			}
@@ -496,10 +347,7 @@ namespace SchemaTrading
 			get
 			{
 				return (
-#line default
-#line 9 "Macro=CSeriesList.StatisticAdjustments"
 				Count
-#line 9 "Macro=CSeriesList.StatisticAdjustments"
 				) == 0 ? 0 : (int) TimeSpan.TotalDays;
 			}
 		}
@@ -520,35 +368,20 @@ namespace SchemaTrading
 			get
 			{
 				
-#line 4 "Macro=CSeriesList.StatisticAdjustments"
 				double
-#line default
-#line 4 "Macro=CSeriesList.StatisticAdjustments"
 				 result = 0.0;
 
 				foreach(
-#line default
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				CSeries
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				 each in 
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				this
-#line default
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				)
 					result +=
-#line default
-#line 6 "Macro=CSeriesList.StatisticAdjustments"
 						each.AverageExposure
-#line 6 "Macro=CSeriesList.StatisticAdjustments"
 						;
 
 				return result /
-#line 7 "Macro=CSeriesList.StatisticAdjustments"
 					Count
-#line default
-#line 7 "Macro=CSeriesList.StatisticAdjustments"
 					;
 
 			}
@@ -559,43 +392,24 @@ namespace SchemaTrading
 			get
 			{
 				
-#line 4 "Macro=CSeriesList.StatisticAdjustments"
 				DateTime
-#line default
-#line 4 "Macro=CSeriesList.StatisticAdjustments"
 				 result = DateTime.MaxValue;
 
 				foreach(
-#line default
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				CSeries
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				 each in 
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				this
-#line default
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				)
 					if(
-#line 6 "Macro=CSeriesList.StatisticAdjustments"
 					each.From < result && each.From != DateTime.MinValue
-#line default
-#line 6 "Macro=CSeriesList.StatisticAdjustments"
 					)
 						
-#line 7 "Macro=CSeriesList.StatisticAdjustments"
 						result = 
-#line 7 "Macro=CSeriesList.StatisticAdjustments"
 							each.From
-#line default
-#line 7 "Macro=CSeriesList.StatisticAdjustments"
 							;
 
 				return 
-#line 8 "Macro=CSeriesList.StatisticAdjustments"
 					result
-#line default
-#line 8 "Macro=CSeriesList.StatisticAdjustments"
 					;
 
 			}
@@ -606,43 +420,24 @@ namespace SchemaTrading
 			get
 			{
 				
-#line 4 "Macro=CSeriesList.StatisticAdjustments"
 				DateTime
-#line default
-#line 4 "Macro=CSeriesList.StatisticAdjustments"
 				 result = DateTime.MinValue;
 
 				foreach(
-#line default
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				CSeries
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				 each in 
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				this
-#line default
-#line 5 "Macro=CSeriesList.StatisticAdjustments"
 				)
 					if(
-#line 6 "Macro=CSeriesList.StatisticAdjustments"
 					each.To > result
-#line default
-#line 6 "Macro=CSeriesList.StatisticAdjustments"
 					)
 						
-#line 7 "Macro=CSeriesList.StatisticAdjustments"
 						result = 
-#line 7 "Macro=CSeriesList.StatisticAdjustments"
 							each.To
-#line default
-#line 7 "Macro=CSeriesList.StatisticAdjustments"
 							;
 
 				return 
-#line 8 "Macro=CSeriesList.StatisticAdjustments"
 					result
-#line default
-#line 8 "Macro=CSeriesList.StatisticAdjustments"
 					;
 
 			}
@@ -656,34 +451,19 @@ namespace SchemaTrading
 				if(double.IsNaN(_maxTotalExposure))
 				{
 					
-#line 9 "Macro=CSeriesList.StatisticAdjustments"
 					double
-#line default
-#line 9 "Macro=CSeriesList.StatisticAdjustments"
 					 result = 0.0;
 
 					foreach(
-#line default
-#line 10 "Macro=CSeriesList.StatisticAdjustments"
 					double
-#line 10 "Macro=CSeriesList.StatisticAdjustments"
 					 x in 
-#line 10 "Macro=CSeriesList.StatisticAdjustments"
 					TotalExposure
-#line default
-#line 10 "Macro=CSeriesList.StatisticAdjustments"
 					)
 						
-#line 11 "Macro=CSeriesList.StatisticAdjustments"
 						result = 
-#line default
-#line 11 "Macro=CSeriesList.StatisticAdjustments"
 						Math.
-#line 11 "Macro=CSeriesList.StatisticAdjustments"
 						Max(
-#line 11 "Macro=CSeriesList.StatisticAdjustments"
 						result, x
-#line 11 "Macro=CSeriesList.StatisticAdjustments"
 						);
 
 
@@ -704,40 +484,23 @@ namespace SchemaTrading
 				if(double.IsNaN(_averageTotalExposure))
 				{
 					
-#line 17 "Macro=CSeriesList.StatisticAdjustments"
 					double
-#line default
-#line 17 "Macro=CSeriesList.StatisticAdjustments"
 					 result = 0.0;
 
 					foreach(
-#line default
-#line 18 "Macro=CSeriesList.StatisticAdjustments"
 					double
-#line 18 "Macro=CSeriesList.StatisticAdjustments"
 					 x in 
-#line 18 "Macro=CSeriesList.StatisticAdjustments"
 					TotalExposure
-#line default
-#line 18 "Macro=CSeriesList.StatisticAdjustments"
 					)
 						
-#line 19 "Macro=CSeriesList.StatisticAdjustments"
 						result += 
-#line default
-#line 19 "Macro=CSeriesList.StatisticAdjustments"
 						x
-#line default
-#line 19 "Macro=CSeriesList.StatisticAdjustments"
 						;
 
 
 					// The average is over the days that had data, not over TotalDays.
 					_averageTotalExposure = CSimulation.LEVERAGE * result /
-#line 21 "Macro=CSeriesList.StatisticAdjustments"
 						TotalExposure.Count
-#line default
-#line 21 "Macro=CSeriesList.StatisticAdjustments"
 						;
 				}
 
@@ -757,55 +520,32 @@ namespace SchemaTrading
 				if(null == _totalExposure)
 				{
 					
-#line 52 "Macro=CSeriesList.StatisticAdjustments"
 					lock(
-#line default
-#line 52 "Macro=CSeriesList.StatisticAdjustments"
 					this
-#line default
-#line 52 "Macro=CSeriesList.StatisticAdjustments"
 					)
 					{
 						_totalExposure = new List<double>(TotalDays);
 
 
 						for(
-#line 57 "Macro=CSeriesList.StatisticAdjustments"
 						DateTime cur = MinDate
-#line default
-#line 57 "Macro=CSeriesList.StatisticAdjustments"
 						; cur <= MaxDate; cur = cur.AddDays(1.0))
 						{
 							
-#line 59 "Macro=CSeriesList.StatisticAdjustments"
 							double
-#line default
-#line 59 "Macro=CSeriesList.StatisticAdjustments"
 							 total = 0.0;
 
 							bool atLeastOne = false;
 							foreach(
-#line default
-#line 61 "Macro=CSeriesList.StatisticAdjustments"
 							CSeries
-#line 61 "Macro=CSeriesList.StatisticAdjustments"
 							 each in 
-#line 61 "Macro=CSeriesList.StatisticAdjustments"
 							this
-#line default
-#line 61 "Macro=CSeriesList.StatisticAdjustments"
 							)
 							{
 								
-#line 63 "Macro=CSeriesList.StatisticAdjustments"
 								CData
-#line default
-#line 63 "Macro=CSeriesList.StatisticAdjustments"
 								 data = 
-#line 63 "Macro=CSeriesList.StatisticAdjustments"
 									each.Datas.GetByDate(cur)
-#line default
-#line 63 "Macro=CSeriesList.StatisticAdjustments"
 									;
 
 								if(null != data)
@@ -813,10 +553,7 @@ namespace SchemaTrading
 									atLeastOne = true;
 
 									
-#line 67 "Macro=CSeriesList.StatisticAdjustments"
 									total += data.Exposure
-#line default
-#line 67 "Macro=CSeriesList.StatisticAdjustments"
 										;
 
 
@@ -828,18 +565,12 @@ namespace SchemaTrading
 							// of series with data that day. For example, three series where only
 							// one has exposure 0.6 on a day give 0.2 for that day.
 							total /= 
-#line 72 "Macro=CSeriesList.StatisticAdjustments"
 								Count
-#line default
-#line 72 "Macro=CSeriesList.StatisticAdjustments"
 								;
 
 							if(atLeastOne)
 								_totalExposure.
-#line 75 "Macro=CSeriesList.StatisticAdjustments"
 									Add(total)
-#line default
-#line 75 "Macro=CSeriesList.StatisticAdjustments"
 									;
 
 						}
@@ -886,10 +617,7 @@ namespace SchemaTrading
 		List<DateTime> _dates = null;
 
 		public 
-#line 5 "Macro=CSeriesList.Totals"
 			List<double>
-#line default
-#line 5 "Macro=CSeriesList.Totals"
 			 Totals
 		{
 			get
@@ -897,30 +625,19 @@ namespace SchemaTrading
 				if(null == _totals)
 				{
 					
-#line 9 "Macro=CSeriesList.Totals"
 					// Unlike Months and Quarters, there is no second null check inside the lock.
 					// _totals is assigned before it is filled, so another thread can see a list
 					// that is not yet complete.
 					lock(
-#line default
-#line 9 "Macro=CSeriesList.Totals"
 					this
-#line default
-#line 9 "Macro=CSeriesList.Totals"
 					)
 					{
 						_totals = new 
-#line 11 "Macro=CSeriesList.Totals"
 							List<double>
-#line default
-#line 11 "Macro=CSeriesList.Totals"
 							(TotalDays);
 
 						_dates = new 
-#line 12 "Macro=CSeriesList.Totals"
 							List<DateTime>
-#line default
-#line 12 "Macro=CSeriesList.Totals"
 							(TotalDays);
 
 
@@ -929,51 +646,30 @@ namespace SchemaTrading
 						// stay aligned index for index, and weekends or gaps with no data in any
 						// series are skipped.
 						for(
-#line 14 "Macro=CSeriesList.Totals"
 						DateTime cur = MinDate
-#line default
-#line 14 "Macro=CSeriesList.Totals"
 						; cur <= MaxDate; cur = cur.AddDays(1.0))
 						{
 							
-#line 16 "Macro=CSeriesList.Totals"
 							double
-#line default
-#line 16 "Macro=CSeriesList.Totals"
 							 total = 0.0;
 
 							bool atLeastOne = false;
 							foreach(
-#line default
-#line 18 "Macro=CSeriesList.Totals"
 							CSeries
-#line 18 "Macro=CSeriesList.Totals"
 							 each in 
-#line 18 "Macro=CSeriesList.Totals"
 							this
-#line default
-#line 18 "Macro=CSeriesList.Totals"
 							)
 							{
 								
-#line 20 "Macro=CSeriesList.Totals"
 								CData
-#line default
-#line 20 "Macro=CSeriesList.Totals"
 								 data = 
-#line 20 "Macro=CSeriesList.Totals"
 									each.Datas.GetByDate(cur)
-#line default
-#line 20 "Macro=CSeriesList.Totals"
 									;
 
 								if(null != data)
 								{
 									
-#line 23 "Macro=CSeriesList.Totals"
 									total += data.SimulatedTotal
-#line default
-#line 23 "Macro=CSeriesList.Totals"
 										;
 
 									atLeastOne = true;
@@ -996,17 +692,11 @@ namespace SchemaTrading
 							if(atLeastOne)
 							{
 								_totals.
-#line 36 "Macro=CSeriesList.Totals"
 									Add(total)
-#line default
-#line 36 "Macro=CSeriesList.Totals"
 									;
 
 								_dates.
-#line 37 "Macro=CSeriesList.Totals"
 									Add(cur)
-#line default
-#line 37 "Macro=CSeriesList.Totals"
 									;
 
 							}
@@ -1022,10 +712,7 @@ namespace SchemaTrading
 		}
 
 		public 
-#line 8 "Macro=CSeriesList.Totals"
 			List<DateTime>
-#line default
-#line 8 "Macro=CSeriesList.Totals"
 			 Dates
 		{
 			get
@@ -1041,10 +728,7 @@ namespace SchemaTrading
 		List<DateTime> _months = null;
 
 		public 
-#line 5 "Macro=CSeriesList.MonthQuarterAdjustments"
 			List<DateTime>
-#line default
-#line 5 "Macro=CSeriesList.MonthQuarterAdjustments"
 			 Months
 		{
 			get
@@ -1052,40 +736,23 @@ namespace SchemaTrading
 				if(null == _months)
 				{
 					
-#line 9 "Macro=CSeriesList.MonthQuarterAdjustments"
 					lock(
-#line default
-#line 9 "Macro=CSeriesList.MonthQuarterAdjustments"
 					this
-#line default
-#line 9 "Macro=CSeriesList.MonthQuarterAdjustments"
 					)
 					{
 						if(null == _months)
 						{
 							_months = new 
-#line 12 "Macro=CSeriesList.MonthQuarterAdjustments"
 								List<DateTime>
-#line default
-#line 12 "Macro=CSeriesList.MonthQuarterAdjustments"
 								();
 
 							
-#line 13 "Macro=CSeriesList.MonthQuarterAdjustments"
 							DateTime
-#line default
-#line 13 "Macro=CSeriesList.MonthQuarterAdjustments"
 							 lastDate = DateTime.MinValue;
 							foreach(
-#line default
-#line 14 "Macro=CSeriesList.MonthQuarterAdjustments"
 							DateTime
-#line 14 "Macro=CSeriesList.MonthQuarterAdjustments"
 							 each in 
-#line 14 "Macro=CSeriesList.MonthQuarterAdjustments"
 							Dates
-#line default
-#line 14 "Macro=CSeriesList.MonthQuarterAdjustments"
 							)
 							{
 								// A date is kept whenever its month differs from the last kept
@@ -1096,10 +763,7 @@ namespace SchemaTrading
 									lastDate = each;
 
 									_months.
-#line 18 "Macro=CSeriesList.MonthQuarterAdjustments"
 										Add(each)
-#line default
-#line 18 "Macro=CSeriesList.MonthQuarterAdjustments"
 										;
 
 								}
@@ -1115,10 +779,7 @@ namespace SchemaTrading
 		List<DateTime> _quarters = null;
 
 		public 
-#line 5 "Macro=CSeriesList.MonthQuarterAdjustments"
 			List<DateTime>
-#line default
-#line 5 "Macro=CSeriesList.MonthQuarterAdjustments"
 			 Quarters
 		{
 			get
@@ -1126,40 +787,23 @@ namespace SchemaTrading
 				if(null == _quarters)
 				{
 					
-#line 9 "Macro=CSeriesList.MonthQuarterAdjustments"
 					lock(
-#line default
-#line 9 "Macro=CSeriesList.MonthQuarterAdjustments"
 					this
-#line default
-#line 9 "Macro=CSeriesList.MonthQuarterAdjustments"
 					)
 					{
 						if(null == _quarters)
 						{
 							_quarters = new 
-#line 12 "Macro=CSeriesList.MonthQuarterAdjustments"
 								List<DateTime>
-#line default
-#line 12 "Macro=CSeriesList.MonthQuarterAdjustments"
 								();
 
 							
-#line 13 "Macro=CSeriesList.MonthQuarterAdjustments"
 							DateTime
-#line default
-#line 13 "Macro=CSeriesList.MonthQuarterAdjustments"
 							 lastDate = DateTime.MinValue;
 							foreach(
-#line default
-#line 14 "Macro=CSeriesList.MonthQuarterAdjustments"
 							DateTime
-#line 14 "Macro=CSeriesList.MonthQuarterAdjustments"
 							 each in 
-#line 14 "Macro=CSeriesList.MonthQuarterAdjustments"
 							Months
-#line default
-#line 14 "Macro=CSeriesList.MonthQuarterAdjustments"
 							)
 							{
 								// The first month is always kept. After that, only months 3, 6, 9
@@ -1169,10 +813,7 @@ namespace SchemaTrading
 									lastDate = each;
 
 									_quarters.
-#line 18 "Macro=CSeriesList.MonthQuarterAdjustments"
 										Add(each)
-#line default
-#line 18 "Macro=CSeriesList.MonthQuarterAdjustments"
 										;
 
 								}
@@ -1253,13 +894,8 @@ namespace SchemaTrading
 				return;
 
 			
-#line 22 "Macro=CSeriesList.Totals"
 			lock(
-#line default
-#line 22 "Macro=CSeriesList.Totals"
 			this
-#line default
-#line 22 "Macro=CSeriesList.Totals"
 			)
 			{
 				_wins = 0;
@@ -1268,15 +904,9 @@ namespace SchemaTrading
 
 				double last = double.NaN;
 				foreach(
-#line default
-#line 29 "Macro=CSeriesList.Totals"
 				double
-#line 29 "Macro=CSeriesList.Totals"
 				 x in 
-#line 29 "Macro=CSeriesList.Totals"
 				Totals
-#line default
-#line 29 "Macro=CSeriesList.Totals"
 				)
 				{
 					// The first total has nothing to compare against, so it counts as flat, and
@@ -1333,13 +963,8 @@ namespace SchemaTrading
 				return;
 
 			
-#line 8 "Macro=CSeriesList.Totals"
 			lock(
-#line default
-#line 8 "Macro=CSeriesList.Totals"
 			this
-#line default
-#line 8 "Macro=CSeriesList.Totals"
 			)
 			{
 				_low = double.PositiveInfinity;
@@ -1348,14 +973,9 @@ namespace SchemaTrading
 				_high = 0.0;
 
 				foreach(
-#line 12 "Macro=CSeriesList.Totals"
 				double
-#line 12 "Macro=CSeriesList.Totals"
 				 x in 
-#line 12 "Macro=CSeriesList.Totals"
 				Totals
-#line default
-#line 12 "Macro=CSeriesList.Totals"
 				)
 				{
 					if(double.IsNaN(x))
@@ -1371,9 +991,6 @@ namespace SchemaTrading
 
 		#endregion
 
-#line 2 "Macro=CSeriesList.SpecializedConstructors.Protected"
-#line default
-#line 4 "Macro=CSeriesList.SpecializedConstructors.Protected"
 
 		public CSeriesList()
 		{
@@ -1386,25 +1003,18 @@ namespace SchemaTrading
 		public CSeriesList(CSeriesList list) : base(list.Count)
 		{
 			foreach (
-#line default
-#line 12 "Macro=CSeriesList.SpecializedConstructors.Protected"
 			CSeries
-#line default
-#line 12 "Macro=CSeriesList.SpecializedConstructors.Protected"
 			 each in list)
 				this.Add(each);
 		}
 
 		public CSeriesList(IList
-#line default
-#line 15 "Macro=CSeriesList.SpecializedConstructors.Protected"
 			 list) : base(list.Count)
 		{
 			foreach(CSeries each in list)
 				this.Add(each);
 		}
 
-#line 2 "Macro=CSeriesList.TopBottomPage.AtClass"
 		public CSeriesList Top(int count)
 		{
 			// When count is at least Count, this returns this same list, not a copy. Bottom and
@@ -1427,7 +1037,6 @@ namespace SchemaTrading
 				Framework.CUtilities.Page(this, pageSize, pageIndex));
 		}
 
-#line 2 "Macro=CSeriesList.SetSameValue.AtClass"
 		public bool HaveSameValue(string propertyName)
 		{
 			return Framework.CReflection.HaveSameValue(this, propertyName);
@@ -1438,26 +1047,17 @@ namespace SchemaTrading
 			Framework.CReflection.SetSameValue(this, propertyName, value);
 		}
 
-#line 2 "Macro=CSeriesList.Sorting"
 		public CSeriesList SortBy(
-#line 3 "Macro=CSeriesList.Sorting"
 			string
-#line default
-#line 3 "Macro=CSeriesList.Sorting"
 			 propertyName)
 		{
 			return SortBy(propertyName, false);
 		}
 
 		public CSeriesList SortBy(
-#line default
-#line 6 "Macro=CSeriesList.Sorting"
 			string
-#line 6 "Macro=CSeriesList.Sorting"
 			 propertyName,
-#line 6 "Macro=CSeriesList.Sorting"
 			bool
-#line 6 "Macro=CSeriesList.Sorting"
 			 descending)
 		{
 			CSeriesList result = new CSeriesList(this);
@@ -1486,7 +1086,6 @@ namespace SchemaTrading
 			}
 		}
 
-#line 2 "Macro=CSeriesList.Save.ToDB"
 		#region Save
 
 		/// <summary>
@@ -1502,7 +1101,6 @@ namespace SchemaTrading
 			}
 		}
 
-#line 1 "Macro=CSeriesList.DeleteAll.Proc"
 		#region DeleteAll
 
 		/// <summary>
@@ -1517,7 +1115,6 @@ namespace SchemaTrading
 			}
 		}
 		#endregion
-#line 1 "Macro=CSeriesList.Save.All.Proc"
 		#region SaveAll (target)
 
 		/// <summary>
@@ -1529,7 +1126,6 @@ namespace SchemaTrading
 		}
 		#endregion
 
-#line 1 "Macro=CSeriesList.Delete.All.Proc"
 		#region DeleteAll (target)
 
 		/// <summary>
@@ -1541,7 +1137,6 @@ namespace SchemaTrading
 			dataSrc.BulkDelete(this);
 		}
 		#endregion
-#line 1 "Macro=CSeriesList.Save.All.Tx.Proc"
 		#region SaveAll (tx)
 
 		/// <summary>
@@ -1556,7 +1151,6 @@ namespace SchemaTrading
 			}
 		}
 		#endregion
-#line 1 "Macro=CSeriesList.Delete.All.Tx.Proc"
 		#region DeleteAll (Tx)
 
 		/// <summary>
@@ -1572,7 +1166,6 @@ namespace SchemaTrading
 			}
 		}
 		#endregion
-#line 1 "Macro=CSeriesList.Save.All.txIsolation.Proc"
 		#region SaveAll (IsolationLevel)
 
 		/// <summary>
@@ -1590,7 +1183,6 @@ namespace SchemaTrading
 		}
 		#endregion
 
-#line 1 "Macro=CSeriesList.Delete.All.txIsolation.Proc"
 		#region DeleteAll (IsolationLevel)
 
 		/// <summary>
@@ -1606,7 +1198,6 @@ namespace SchemaTrading
 			}
 		}
 		#endregion
-#line 1 "Macro=CSeriesList.Save.All.txIsolation.target.Proc"
 		#region SaveAll (target, IsolationLevel)
 
 		/// <summary>
@@ -1622,7 +1213,6 @@ namespace SchemaTrading
 		}
 		#endregion
 
-#line 1 "Macro=CSeriesList.Delete.All.txIsolation.target.Proc"
 
 		#region DeleteAll (CDataSrc, IsolationLevel)
 
@@ -1642,7 +1232,6 @@ namespace SchemaTrading
 
 		#endregion
 
-#line 2 "Macro=CSeriesList.Load.Specify.Methods"
 		#region Load methods
 
 		#region Ids
@@ -1684,7 +1273,6 @@ namespace SchemaTrading
 
 		#endregion
 
-#line 2 "Macro=CSeriesList.Properties.Specify.Methods"
 		/// 
 		/// <exclude/>
 		///
@@ -1732,7 +1320,6 @@ namespace SchemaTrading
 				this.Remove(item);
 			}
 		}
-#line 2 "Macro=CSeriesList.GetById.Method"
 		#region GetById
 
 		public CSeries GetById(int seriesId)
@@ -1745,7 +1332,6 @@ namespace SchemaTrading
 		}
 
 		#endregion
-#line 2 "Macro=CSeriesList.Index.Property"
 		private Dictionary<int, CSeries>
 			 Index
 		{
@@ -1767,8 +1353,6 @@ namespace SchemaTrading
 			}
 		}
 
-#line default
 
-#line 24 "Macro=CSeriesList.summary"
 	}
 }

@@ -110,7 +110,7 @@ namespace SchemaTrading
 			if(target is CDataSrcRemote)
 				return Clone(
 				target
-				, (IDbTransaction)null);
+				, null);
 			
 			IDbConnection
 			 conn = 
